@@ -107,7 +107,7 @@ namespace KNmConanServer
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Registrar("ProgramLogin", pDataIN);
-            string usuarioIN = pDataIN != null && pDataIN.Length > 0 ? Convert.ToString(pDataIN[0]) : "";
+            string usuarioIN = Convert.ToString(pDataIN[0]);
             pDataOUT = null;
             if (usuarioIN == "")
             {
