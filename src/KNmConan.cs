@@ -46,7 +46,7 @@ namespace KNmConanBD
         /// <summary>
         /// Rebuilds the channel from the stored settings and logs in again with the stored payload.
         /// This only works after one earlier Set_Appserver and ProgramLogin. A login result of 1 is
-        /// raised as a COMException that carries the server's error text.
+        /// raised as a COMException that carries the error text.
         /// </summary>
         private void InicializaServer()
         {
@@ -62,13 +62,15 @@ namespace KNmConanBD
 
 
         /// <summary>
-        /// Creates a new channel every time it is called and does not close the channel it
-        /// replaces. The arguments are stored for later reconnects.
+        /// Creates a new channel every time it is called and aborts the channel it replaces. The
+        /// arguments are stored for later reconnects.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKNmConanWCF>(valueA, valueB).Channel;
         }
 
@@ -79,7 +81,9 @@ namespace KNmConanBD
 
         /// <summary>
         /// Sends a delta to the provider. After a communication failure or timeout it reconnects
-        /// once and repeats the call. A second failure is not caught here.
+        /// once. Only after a communication failure is the call repeated: a timed-out delta may
+        /// already be applied, so the timeout reaches COM as an error. A second failure is not
+        /// caught here.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -104,8 +108,7 @@ namespace KNmConanBD
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                returnValue = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return returnValue == null ? DBNull.Value : returnValue;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception Ex)
             {
@@ -323,13 +326,13 @@ namespace KNmConanBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
 
             catch (Exception e)
@@ -500,8 +503,9 @@ namespace KNmConanBD
         }
 
         /// <summary>
-        /// Reconnects once after a communication failure or timeout, then repeats the whole call,
-        /// including the input cast.
+        /// Reconnects once after a communication failure or timeout. Only after a communication
+        /// failure is the whole call repeated, including the input cast: a timed-out statement may
+        /// already have run, so the timeout reaches COM as an error.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -524,14 +528,10 @@ namespace KNmConanBD
                 pDataOUT = (object)pDataOUT1;
                 return codResult;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
-                object[] pDataIN1 = (object[])pDataIN;
-                object[] pDataOUT1;
-                int codResult = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
-                pDataOUT = (object)pDataOUT1;
-                return codResult;
+                throw new COMException(ex.GetType().FullName + Message);
             }
 
             catch (Exception Ex)

@@ -129,7 +129,13 @@ namespace KNmConanBD.Tests
             int filas;
             object parametros = "";
             Assert.Equal("c1", appServer.AS_GetRecords("cargos", 0, out filas, 0, "", ref parametros, ref ownerData));
+            // Under Mono the first call after a restart times out. A timed-out delta or statement is
+            // not sent again; it reaches COM as an error, and the next call goes over the new channel.
             ReiniciarServidor();
+            Assert.Throws<COMException>(() => appServer.AS_ApplyUpdates("cargos", "c2", 0, out errores, ref ownerData));
+            Assert.Equal("c1", appServer.AS_GetRecords("cargos", 0, out filas, 0, "", ref parametros, ref ownerData));
+            ReiniciarServidor();
+            Assert.Throws<COMException>(() => conan.EjecutarSQL(new object[] { "SELECT" }, out salida, out error));
             Assert.Equal(1, conan.EjecutarSQL(new object[] { "SELECT" }, out salida, out error));
             Assert.Equal(new object[] { "ana:{SELECT}" }, salida);
             ReiniciarServidor();
