@@ -316,7 +316,7 @@ namespace KNmConanBD
                 object[] data_in1 = (object[])p_data_in;
                 object[] data_out1;
                 int cod_result = com.ProgramLogin(data_in1, out data_out1, out p_txtError);
-                p_data_out = (object)data_out1;
+                p_data_out = data_out1;
                 return cod_result;
 
             }
@@ -362,7 +362,7 @@ namespace KNmConanBD
             {
                 object[] data_out1;
                 int cod_result = com.Generic(data_in1, out data_out1);
-                pDataOUT = (object)data_out1;
+                pDataOUT = data_out1;
                 return cod_result;
             }
             catch (FaultException ex)
@@ -437,7 +437,7 @@ namespace KNmConanBD
                 object[] pArrPrograma1 = (object[])pArrPrograma;
                 object[] pDataOUT1;
                 com.BuscarPathProgramaArreglo(pArrPrograma1, pStParams, pStTipUsua, pStCodUsua, out pDataOUT1);
-                pDataOUT = (object)pDataOUT1;
+                pDataOUT = pDataOUT1;
             }
             catch (FaultException Ex)
             {
@@ -460,8 +460,7 @@ namespace KNmConanBD
             try
             {
                 object[] pDataIN1 = (object[])pDataIN;
-                int codResult = com.GenerarRMT(pDataIN1);
-                return codResult;
+                return com.GenerarRMT(pDataIN1);
             }
             catch (FaultException Ex)
             {
@@ -514,7 +513,7 @@ namespace KNmConanBD
                 object[] pDataIN1 = (object[])pDataIN;
                 object[] pDataOUT1;
                 int codResult = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
-                pDataOUT = (object)pDataOUT1;
+                pDataOUT = pDataOUT1;
                 return codResult;
             }
             catch (FaultException ex)
@@ -525,7 +524,7 @@ namespace KNmConanBD
                 object[] pDataIN1 = (object[])pDataIN;
                 object[] pDataOUT1;
                 int codResult = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
-                pDataOUT = (object)pDataOUT1;
+                pDataOUT = pDataOUT1;
                 return codResult;
             }
             catch (TimeoutException ex)
@@ -554,7 +553,7 @@ namespace KNmConanBD
                 }
                 else
                 {
-                    ((ICommunicationObject)(IClientChannel)com).Close();
+                    ((IClientChannel)com).Close();
                 }
             }
         }
