@@ -97,7 +97,7 @@ namespace KNmConanBD
             }
             catch (FaultException ex)
             { throw new COMException(ex.Message); }
-            catch (CommunicationException ex)
+            catch (CommunicationException)
             {
                 // On reconnect, any exception from the repeated call or from the login goes
                 // straight to the COM caller without the COM wrapping.
